@@ -87,7 +87,7 @@ public record ElnebexParameter
 		string? defaultValue, string? defaultValueFree,
 		ElnebexVisibility visibility, 
 		bool monetizable, bool isAdvanced,
-		string simpleDescription, string? advancedDescription,
+		string simpleDescription, string? advancedDescription = null,
 		ElnebexParameterConstraint[]? range = null,
 		ElnebexParameterConstraint[]? freeRange = null,
 		bool isRequired = false)

@@ -6,4 +6,5 @@ namespace Elnebex.Lib.Meta;
 public enum TypeFlags
 {
     Percentage,
+    Plus,
 }

@@ -1,7 +1,6 @@
 using System.Reflection;
 using Elnebex.Lib.Meta;
 using Elnebex.Lib.Objects.Functions;
-using static Elnebex.Lib.Meta.ElnebexType;
 using static Elnebex.Lib.Meta.ElnebexVisibility;
 using static Elnebex.Lib.Objects.Functions.Constraints.C;
 using static Elnebex.Lib.Objects.Functions.CompatExt;
@@ -10,6 +9,7 @@ using Elnebex.Lib.Objects.Functions.Pricing;
 using Elnebex.Utils;
 
 namespace Elnebex.Lib.Objects;
+using static Elnebex.Lib.Meta.ElnebexType;
 
 public class ElnebexCatalog
 {
@@ -122,7 +122,7 @@ public class ElnebexCatalog
 			"ugly, tiling, poorly drawn hands, poorly drawn feet, poorly drawn face, out of frame, extra limbs, disfigured, deformed, body out of frame, blurry, bad anatomy, blurred, watermark, grainy, signature, cut off, draft", null,
 			All, false, true, "Describe what you DON'T want in the generated image",  null,
 			TextLength(0, 1000));
-		var pSeed = ElnebexParameter.Create("seed", Seed, null, null, All, false, true, "Unique image seed number. If not provided, the image will be random.", "An unsigned 32-bit integer seed used to control the generator randomness.\nReusing the same seed with the same parameters will produce the same image.\nReusing the same seed with slightly different parameters tends to produce variations of the same composition ;\nyou can use this to experiment with the impact of different parameters.\n\nIf you instructed the API to choose a random seed, it can be retrieved from the response header `x-input-seed`",  UInt32)
+		var pSeed = ElnebexParameter.Create("seed", Seed, null, null, All, false, true, "Unique image seed number. If not provided, the image will be random.", "An unsigned 32-bit integer seed used to control the generator randomness.\nReusing the same seed with the same parameters will produce the same image.\nReusing the same seed with slightly different parameters tends to produce variations of the same composition ;\nyou can use this to experiment with the impact of different parameters.\n\nIf you instructed the API to choose a random seed, it can be retrieved from the response header `x-input-seed`",  CompatExt.UInt32)
 			.IsRandom();
 		// Width and height have no default value. Their free bounds stop at 768, compared with
 		// 1024 for paying users.

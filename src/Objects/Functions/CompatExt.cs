@@ -55,6 +55,6 @@ public static class CompatExt
     public static ElnebexParameterConstraint[] Constant(long value) => new ConstraintIntegerRange(value, value);
     public static ElnebexParameterConstraint[] Constant(double value) => new ConstraintFloatRange(value, value);
 
-    public static ElnebexParameterConstraint[] TextLength(int minLength, int maxLength, bool auto) =>
+    public static ElnebexParameterConstraint[] TextLength(int minLength, int maxLength, bool auto = false) =>
         new ConstraintTextLength(minLength, maxLength, auto);
 }
