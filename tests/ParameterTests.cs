@@ -110,6 +110,9 @@ public class ParameterTests
 		Assert.Equal("ab  ", padded);
 		Assert.Null(Check(fixing, "abcdefgh", out var cut));
 		Assert.Equal("abcdef", cut);
+		var multiline = ElnebexValue.StringMultiline("abcdefgh");
+		Assert.Null(fixing.Single().Check(ref multiline));
+		Assert.Equal(ElnebexType.StringMultiline, multiline.Type);
 
 		var refiner = Input("text2image_sdxl", "refiner").GetActiveConstraints(true);
 		Assert.Null(Check(refiner, true, out var fixedBool));
@@ -124,12 +127,14 @@ public class ParameterTests
 		var initImage = Input("image2image", "init_image");
 		Assert.Null(Check(initImage.GetActiveConstraints(false), new TestImage(2000, 1000), out var scaled));
 		Assert.Equal(new TestImage(1024, 512), scaled);
+		Check(initImage.Constraints, new TestImage(1122, 800), out var exact);
+		Assert.Equal(new TestImage(1024, 730), exact);
 		Assert.Null(Check(initImage.GetActiveConstraints(true), new TestImage(1024, 512), out var free));
 		Assert.Equal(new TestImage(512, 256), free);
 		var small = new TestImage(640, 480);
 		Assert.Null(Check(initImage.GetActiveConstraints(false), small, out var same));
 		Assert.Same(small, same);
-		Assert.Equal(RequestedImageSizeOutOfRange, Check(new ConstraintImageSize(8, 1024, false), new TestImage(2000, 8)));
+		Assert.Equal(ImageOutOfRange, Check(new ConstraintImageSize(8, 1024, false), new TestImage(2000, 8)));
 	}
 
 	[Fact]

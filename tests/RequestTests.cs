@@ -43,6 +43,8 @@ public class RequestTests
 		var noModel = Map();
 		CheckAll("text2image", false, noModel);
 		Assert.Empty(noModel);
+		var nullModel = Map(("model", new ElnebexValue { Type = Meta.ElnebexType.Enum }));
+		Assert.Null(CheckAll("text2image", false, nullModel));
 	}
 
 	[Fact]

@@ -261,7 +261,7 @@ public class ElnebexCatalog
 		
 		var pTransparentBackground = ElnebexParameter.Create("transparent_background", Bool, "false", null, All, true, false, "Addon to make the background transparent");
 		// The steps are pinned to 5 for everyone and hidden from the interface. Guidance is
-		// narrowed to 1–2 for paying users only, because FreeConstraints is left as inherited.
+		// narrowed to 1–2 for everyone, because the inherited FreeConstraints is null.
 		res.Add(ElnebexFunction.Create("text2image_sdxl_lightning", "Text-to-image XL Lightning", "CreativeML Open RAIL-M",
 			"Stable Diffusion XL Lightning",
 			new DiffusionXLReplicatePricing() { Multiplier = 1.4m },

@@ -15,7 +15,7 @@ namespace Elnebex.Lib.Objects.Functions.Constraints
             {
                 if (AutoFix)
                 {
-                    value = ElnebexValue.String(Fix(str));
+                    value = new ElnebexValue { Type = value.Type, Value = Fix(str) };
                 }
                 else
                 {

@@ -21,7 +21,7 @@ public record ConstraintImageSize(int Min, int Max, bool AutoScale = true) : Eln
 		if (!sizeOk)
 		{
 			if (!this.AutoScale)
-				return ConstraintError.RequestedImageSizeOutOfRange;
+				return ConstraintError.ImageOutOfRange;
 
 			// Images that are only too small are scaled up to fit Max, not to Min.
 			var (newWidth, newHeight) = CalculateClampedSize(image.Width, image.Height);
@@ -43,9 +43,8 @@ public record ConstraintImageSize(int Min, int Max, bool AutoScale = true) : Eln
 		double scaleFactor = Math.Min(scaleToMaxWidth, scaleToMaxHeight);
 
 		// Calculate new width and height based on that scale
-		int scaledWidth = (int)(imgWidth * scaleFactor);
-		// Truncation can land one pixel below the exact scaled size.
-		int scaledHeight = (int)(imgHeight * scaleFactor);
+		int scaledWidth = (int)Math.Round(imgWidth * scaleFactor);
+		int scaledHeight = (int)Math.Round(imgHeight * scaleFactor);
 
 		// Clamp each dimension between Min and Max
 		int newWidth = Math.Clamp(scaledWidth, Min, Max);

@@ -28,7 +28,7 @@ public record GlobalConstraintModelAutoResolution : ElnebexGlobalConstraint
     public override ConstraintError? Check(ElnebexValueMap input)
     {
         // try to get model
-        if (input.TryGetStringOrEnum("model", out string modelId))
+        if (input.TryGetStringOrEnum("model", out string? modelId) && modelId != null)
         {
             var res = GetResolutionFromModelId(modelId);
             // Models without a size suffix fall back to 512 by 512.
