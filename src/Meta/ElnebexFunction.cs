@@ -54,11 +54,11 @@ public class ElnebexFunction
 		
 		// The first space-separated token is the id and the rest are aliases, so "a b c" gives id
 		// "a" and aliases ["b","c"]. Consecutive spaces yield empty aliases.
-		string[] idElnebex = ids.Split(' ');
+		string[] idParts = ids.Split(' ');
 		return new ElnebexFunction
 		{
-			Id = idElnebex[0],
-			IdAliases = idElnebex.Skip(1).ToArray(),
+			Id = idParts[0],
+			IdAliases = idParts.Skip(1).ToArray(),
 			Name = name,
 			License = license,
 			PoweredBy = poweredBy,
