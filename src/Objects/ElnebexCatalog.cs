@@ -108,7 +108,7 @@ public class ElnebexCatalog
 		// Only the default changes; the 1000-character limit and the other settings are kept. With
 		// a blank default the field can be left empty in the inpainting and edit functions instead
 		// of inheriting the sample prompt.
-		var pPrompt2 = pPrompt with
+		var pPromptBlank = pPrompt with
 		{
 			Default = " "
 		};
@@ -175,9 +175,7 @@ public class ElnebexCatalog
 			false, "Upload the original image to be modified.", "Supports PNG/JPEG files, up to a maximum of 1024x1024. Dimensions should be divisible by 8. The image is resized automatically if necessary.",  new ConstraintImageSize(8, 1024), new ConstraintImageSize(8, 512),
 			true);
 
-		ElnebexParameter pInitStrength;
-
-		pInitStrength = ElnebexParameter.Create("strength", Float, "0.8", null, All, false,
+		var pInitStrength = ElnebexParameter.Create("strength", Float, "0.8", null, All, false,
 				false, "How strongly the original image should be altered (from subtle to drastic changes)", "From 0.0 to 1.0",  BoundsFloat(0, 1))
 			with { Flags = new[] { TypeFlags.Plus } };
 
@@ -223,7 +221,7 @@ public class ElnebexCatalog
 			Constraints = CompatExt.Enum(modelsSd1.Concat(modelsPlusSd1).ToArray()),
 			FreeConstraints = CompatExt.Enum(modelsSd1)
 		};
-		var pModel2 = ElnebexParameter.Create("model", Enum, "dreamshaper_8_inpaint", null, All, false,
+		var pModelInpainting = ElnebexParameter.Create("model", Enum, "dreamshaper_8_inpaint", null, All, false,
 			false, "The AI used to generate the image.", null,
 			CompatExt.Enum(modelsInpainting), null);
 		var pMaskImage = ElnebexParameter.Create("mask_image", Image, null, null, All, false, false,
@@ -414,10 +412,10 @@ public class ElnebexCatalog
 			"Modify a part of an image (using a mask) to fit a given text description",
 			"",  Define(new GlobalConstraintImagesSameSize("init_image", "mask_image")), null,
 			[
-				pPrompt2,
+				pPromptBlank,
 				pInitImage,
 				pMaskImage,
-				pModel2,
+				pModelInpainting,
 				.. aiModelSmallSdxl,
 				pFormat
 			]));
@@ -428,9 +426,9 @@ public class ElnebexCatalog
 			"",  null, null,
 			[
 				pMaskPrompt,
-				pPrompt2,
+				pPromptBlank,
 				pInitImage,
-				pModel2,
+				pModelInpainting,
 				.. aiModelSmallSdxl,
 				pFormat
 			]));
@@ -440,7 +438,7 @@ public class ElnebexCatalog
 			"Edit an image with text instructions",
 			"",  null,null,
 			[
-				pPrompt2 with
+				pPromptBlank with
 				{
 					SimpleDescription =
 						"Write a short instruction describing how to edit the image. (ex: \"swap X by Y\", \"add X\", \"what would it look like if it were snowing?\")"
@@ -455,7 +453,7 @@ public class ElnebexCatalog
 		var pImageUp = ElnebexParameter.Create("image", Image, null, null, All, true,
 			false, "The input image",  null, new ConstraintImageSize(8, 2048), new ConstraintImageSize(8, 768), true);
 
-		res.Add(ElnebexFunction.Create("upscale upscaling", "Upscale", null, ("Real-ESRGAN"),
+		res.Add(ElnebexFunction.Create("upscale upscaling", "Upscale", null, "Real-ESRGAN",
 			new UpscalePricing(),
 			"Upscale an image by a factor of 2",
 			"This AI attempts to preserve contrasted edges and details as much as possible, producing a sharper image than simple interpolation methods. The result is returned as \"image/png\".",  null,  null,
@@ -463,7 +461,7 @@ public class ElnebexCatalog
 				pImageUp,
 				pFormat
 			]));
-		res.Add(ElnebexFunction.Create("remove-background", "Remove background", "", (""),
+		res.Add(ElnebexFunction.Create("remove-background", "Remove background", "", "",
 			new StaticPricing(0.001m),
 			"Remove the background from an image",
 			"This AI attempts to remove the background from an image, replacing it with transparency. The result is returned as \"image/png\".", null,  null,
