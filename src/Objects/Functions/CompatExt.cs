@@ -14,7 +14,7 @@ public static class CompatExt
     /// <summary>
     /// Full unsigned 32-bit span, 0 to 4294967295, held as a long so the upper end fits.
     /// </summary>
-    public static ElnebexParameterConstraint UInt32 => BoundsInt(0, 4294967295); // uint_32
+    public static ElnebexParameterConstraint UInt32 => BoundsInt(0, uint.MaxValue);
 
     /// <summary>
     /// Keeps the caller's order for the value list, while the map goes from key to display name. A
@@ -22,10 +22,10 @@ public static class CompatExt
     /// </summary>
     public static ConstraintEnum Enum(IEnumerable<KeyValuePair<string, string>> niceNames)
     {
-        var dict = niceNames.ToList();
+        var pairs = niceNames.ToList();
         return new ConstraintEnum(
-            dict.Select(x => x.Key).ToArray(),
-            dict.ToDictionary(x => x.Key, x => x.Value)
+            pairs.Select(x => x.Key).ToArray(),
+            pairs.ToDictionary(x => x.Key, x => x.Value)
         );
     }
 

@@ -59,8 +59,7 @@ public class ElnebexValueMap : Dictionary<string, ElnebexValue>
     {
         if (this.TryGetValue(key, out ElnebexValue? dval))
         {
-            var actual = dval.Value;
-            value = MapObjectToNumeric(actual);
+            value = MapObjectToNumeric(dval.Value);
             return true;
         }
 
@@ -71,7 +70,7 @@ public class ElnebexValueMap : Dictionary<string, ElnebexValue>
     private static long MapObjectToNumeric(object? actual)
     {
         // Each case widens to long, except ulong, which wraps negative above long.MaxValue.
-        long value = actual switch
+        return actual switch
         {
             int i => i,
             uint ui => ui,
@@ -83,7 +82,6 @@ public class ElnebexValueMap : Dictionary<string, ElnebexValue>
             sbyte sb => sb,
             _ => throw new InvalidOperationException("not a numeric type")
         };
-        return value;
     }
 
     /// <summary>
@@ -164,18 +162,18 @@ public class ElnebexValueMap : Dictionary<string, ElnebexValue>
         return null;
     }
 
-    public bool TryGetString(string prompt, out string? o)
+    public bool TryGetString(string id, out string? value)
     {
-        if (this.TryGetValue(prompt, out ElnebexValue? res))
+        if (this.TryGetValue(id, out ElnebexValue? val))
         {
-            if (res.Value is string x)
+            if (val.Value is string x)
             {
-                o = x;
+                value = x;
                 return true;
             }
         }
 
-        o = null;
+        value = null;
         return false;
     }
 

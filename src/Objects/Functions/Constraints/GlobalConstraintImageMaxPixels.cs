@@ -17,7 +17,7 @@ public record GlobalConstraintImageMaxPixels(int TotalPixels, bool AutoFix) : El
                     return ConstraintError.RequestedImageSizeOutOfRange;
 
 				// Casts assume width and height fit in int; the product above is computed in long.
-				var (newWidth, newHeight) = ResizeToApproximateTotalPixels((int)width, (int)height, (int)this.TotalPixels);
+				var (newWidth, newHeight) = ResizeToApproximateTotalPixels((int)width, (int)height, this.TotalPixels);
 
 				input["width"] = ElnebexValue.Integer(newWidth);
                 input["height"] = ElnebexValue.Integer(newHeight);
